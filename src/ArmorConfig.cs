@@ -78,7 +78,7 @@ namespace BarbarianArmor
             drop.m_maxDurability = baseDurability.Value;
             drop.m_durabilityPerLevel = durabilityPerLevel.Value;
             // Stored as a whole percent and converted to a fraction here, so -5 becomes -0.05.
-            drop.m_movementModifier = (float)movementSpeedModifier.Value / 100.0f;
+            drop.m_movementModifier = movementSpeedModifier.Value / 100.0f;
             drop.m_equipDuration = equipTime.Value;
             // The configured upgrade limit becomes the item's maximum quality.
             drop.m_maxQuality = maxUpgradeLvl.Value;
