@@ -71,17 +71,17 @@ namespace BarbarianArmor
         /// later config change does not reach an item already built from them.
         /// </summary>
         public void ApplyStats(ItemDrop item) {
-            var drop = item.m_itemData.m_shared;
-            drop.m_weight = weight.Value;
-            drop.m_armor = armor.Value;
-            drop.m_armorPerLevel = armorPerLevel.Value;
-            drop.m_maxDurability = baseDurability.Value;
-            drop.m_durabilityPerLevel = durabilityPerLevel.Value;
+            var shared = item.m_itemData.m_shared;
+            shared.m_weight = weight.Value;
+            shared.m_armor = armor.Value;
+            shared.m_armorPerLevel = armorPerLevel.Value;
+            shared.m_maxDurability = baseDurability.Value;
+            shared.m_durabilityPerLevel = durabilityPerLevel.Value;
             // Stored as a whole percent and converted to a fraction here, so -5 becomes -0.05.
-            drop.m_movementModifier = movementSpeedModifier.Value / 100.0f;
-            drop.m_equipDuration = equipTime.Value;
+            shared.m_movementModifier = movementSpeedModifier.Value / 100.0f;
+            shared.m_equipDuration = equipTime.Value;
             // The configured upgrade limit becomes the item's maximum quality.
-            drop.m_maxQuality = maxUpgradeLvl.Value;
+            shared.m_maxQuality = maxUpgradeLvl.Value;
         }
     }
 }
